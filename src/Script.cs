@@ -94,12 +94,12 @@ public class Script : MonoBehaviour
 
     public void checkTimes()
     {
-        debugText.text = index + " " + (index+1) + " " + period + "   " + toggles[index+1].gameObject + "\n";
-        debugText.text += !ringed + " " + toggles[index+1].isOn;
-
         // Entry 19 is the last one, so there is no next transition to check.
         if (index != 19)
         {
+            debugText.text = index + " " + (index+1) + " " + period + "   " + toggles[index+1].gameObject + "\n";
+            debugText.text += !ringed + " " + toggles[index+1].isOn;
+
             int delay = (int)Sliderdelay.value;
             // Rings once the next transition is at most delay+1 seconds away. With next at 8:02:00
             // (28920 s) and a 5 s delay, it rings from 8:01:54 (28914 s).
@@ -134,9 +134,8 @@ public class Script : MonoBehaviour
         int ourSeconds = System.DateTime.Now.Second;
         // Seconds since midnight, so 8:02:05 is 28925.
         fullTime = secondsAtTime(ourHours, ourMinutes) + ourSeconds;
-        // 24-hour to 12-hour: 13 gives 1 and 12 gives 12, but 0 gives 0 because C# gives -1 % 12
-        // == -1.
-        SystemTime.text = ((ourHours-1) % 12 + 1) + ":" + ourMinutes.ToString("00") + ":" + ourSeconds.ToString("00");
+        // 24-hour to 12-hour: 13 gives 1, 12 gives 12 and 0 gives 12.
+        SystemTime.text = ((ourHours+11) % 12 + 1) + ":" + ourMinutes.ToString("00") + ":" + ourSeconds.ToString("00");
     }
 
     public void resetPeriod()
@@ -270,10 +269,10 @@ public class Script : MonoBehaviour
                 }
             }
 
-            currentTimesHours[18] = 2;
+            currentTimesHours[18] = 14;
             currentTimesMins[18] = 7;
 
-            currentTimesHours[19] = 2;
+            currentTimesHours[19] = 14;
             currentTimesMins[19] = 45;
         } 
         else if (scheduleType.value == 3) //Progress Report
@@ -302,10 +301,10 @@ public class Script : MonoBehaviour
 
             // Added without carry, so minute 17 must be under 58 before this step.
             currentTimesMins[17] += 2;
-            currentTimesHours[18] = 2;
+            currentTimesHours[18] = 14;
             currentTimesMins[18] = 7;
 
-            currentTimesHours[19] = 2;
+            currentTimesHours[19] = 14;
             currentTimesMins[19] = 45;
         }
         else if (scheduleType.value == 4) //Rally
@@ -347,10 +346,10 @@ public class Script : MonoBehaviour
 
             }
 
-            currentTimesHours[18] = 2;
+            currentTimesHours[18] = 14;
             currentTimesMins[18] = 7;
 
-            currentTimesHours[19] = 2;
+            currentTimesHours[19] = 14;
             currentTimesMins[19] = 45;
         }
         else if (scheduleType.value == 5) //School Assembly
@@ -389,10 +388,10 @@ public class Script : MonoBehaviour
 
             }
 
-            currentTimesHours[18] = 2;
+            currentTimesHours[18] = 14;
             currentTimesMins[18] = 7;
 
-            currentTimesHours[19] = 2;
+            currentTimesHours[19] = 14;
             currentTimesMins[19] = 45;
         }
         else if (scheduleType.value == 6) //Early Mass Assembly
@@ -430,10 +429,10 @@ public class Script : MonoBehaviour
                 }
 
             }
-            currentTimesHours[18] = 2;
+            currentTimesHours[18] = 14;
             currentTimesMins[18] = 7;
 
-            currentTimesHours[19] = 2;
+            currentTimesHours[19] = 14;
             currentTimesMins[19] = 45;
         }
         
