@@ -34,7 +34,7 @@ namespace UnityEngine
         // calls Awake, Start and Update.
         public void SendMessage(string methodName)
         {
-            foreach (Component component in components.ToArray())
+            foreach (Component component in components)
             {
                 component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)?.Invoke(component, null);
             }

@@ -168,6 +168,8 @@ public class ScriptTests
     public void DraggingTheDelaySliderReArmsTheBell()
     {
         Script script = Started();
+        // The first Update takes in the slider's value; it and the early bell run on the real
+        // clock, so their bells are not counted.
         script.gameObject.SendMessage("Update");
         At(script, 8, 11, 54);
         script.resetPeriod();
