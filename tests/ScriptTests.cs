@@ -198,15 +198,19 @@ public class ScriptTests
     }
 
     [Fact]
-    public void TheLastRowOfScheduleTwoComesAndRings()
+    public void TheLastRowOfEachAfternoonScheduleComesAndRings()
     {
         Script script = Started();
-        At(script, 14, 10);
-        script.resetPeriod();
-        Assert.Equal(10, script.period);
-        Assert.Equal("2:07 - 2:45", script.text[9].text);
-        At(script, 14, 44, 54);
-        Assert.Equal(1, Bells(script.checkTimes));
+        for (int schedule = 2; schedule <= 6; schedule++)
+        {
+            Pick(script, schedule);
+            At(script, 14, 10);
+            script.resetPeriod();
+            Assert.Equal(10, script.period);
+            Assert.Equal("2:07 - 2:45", script.text[9].text);
+            At(script, 14, 44, 54);
+            Assert.Equal(1, Bells(script.checkTimes));
+        }
     }
 
     [Fact]
