@@ -25,8 +25,8 @@ public class Script : MonoBehaviour
     public double period;
     public int index;
     public TextMesh debugText;
-    private int temp;
-    private int temp2;
+    private int lastSchedule;
+    private int lastDelay;
     public Transform highlight;
     public Transform highlight2;
 
@@ -61,7 +61,7 @@ public class Script : MonoBehaviour
             sliderText.text = Sliderdelay.value + " second delay";
             // A new delay re-arms the bell so the changed delay can ring for the coming
             // transition.
-            if(temp2 != (int)Sliderdelay.value)
+            if(lastDelay != (int)Sliderdelay.value)
             {
                 ringed = false;
             }
@@ -71,7 +71,7 @@ public class Script : MonoBehaviour
         {
             sliderText.text = Sliderdelay.value + " second delay";
             // Times are rebuilt only when the dropdown selection differs from the last frame's.
-            if (scheduleType.value != temp)
+            if (scheduleType.value != lastSchedule)
             {
                 updateTimes();
                 resetPeriod();
@@ -80,8 +80,8 @@ public class Script : MonoBehaviour
         }
         // These must be stored after the checks above, which compare against the previous frame's
         // values.
-        temp = scheduleType.value;
-        temp2 = (int)Sliderdelay.value;
+        lastSchedule = scheduleType.value;
+        lastDelay = (int)Sliderdelay.value;
     }
 
     /// <summary>
