@@ -319,7 +319,7 @@ public class Script : MonoBehaviour
 
             for (int i = 2; i < 18; i++)
             {
-                int rallyPeriods = 0;
+                int extraMins = 0;
                 switch (i)
                 {
                     case 9:
@@ -329,19 +329,19 @@ public class Script : MonoBehaviour
                         // i 9, 11, 13 and 15 are the ends of rows 4 to 7, so each of those rows
                         // runs this many minutes longer. Each later entry moves by the running
                         // total.
-                        rallyPeriods = 4;
+                        extraMins = 4;
                         break;
                 }
 
                 if (i % 2 == 0) //B long mass
                 {
-                    currentTimesHours[i] = currentTimesHours[i - 1] + (currentTimesMins[i - 1] + B_mins + rallyPeriods) / 60;
-                    currentTimesMins[i] = (currentTimesMins[i - 1] + B_mins + rallyPeriods) % 60;
+                    currentTimesHours[i] = currentTimesHours[i - 1] + (currentTimesMins[i - 1] + B_mins + extraMins) / 60;
+                    currentTimesMins[i] = (currentTimesMins[i - 1] + B_mins + extraMins) % 60;
                 }
                 else //A reg
                 {
-                    currentTimesHours[i] = currentTimesHours[i - 1] + (currentTimesMins[i - 1] + A_mins + rallyPeriods) / 60;
-                    currentTimesMins[i] = (currentTimesMins[i - 1] + A_mins + rallyPeriods) % 60;
+                    currentTimesHours[i] = currentTimesHours[i - 1] + (currentTimesMins[i - 1] + A_mins + extraMins) / 60;
+                    currentTimesMins[i] = (currentTimesMins[i - 1] + A_mins + extraMins) % 60;
                 }
 
             }
@@ -364,26 +364,26 @@ public class Script : MonoBehaviour
 
             for (int i = 2; i < 18; i++)
             {
-                int rallyPeriods = 0;
+                int extraMins = 0;
                 switch (i)
                 {
                     case 9:
                     case 11:
                     case 13:
                     case 15:
-                        rallyPeriods = 16;
+                        extraMins = 16;
                         break;
                 }
 
                 if (i % 2 == 0) //B long mass
                 {
-                    currentTimesHours[i] = currentTimesHours[i - 1] + (currentTimesMins[i - 1] + B_mins + rallyPeriods) / 60;
-                    currentTimesMins[i] = (currentTimesMins[i - 1] + B_mins + rallyPeriods) % 60;
+                    currentTimesHours[i] = currentTimesHours[i - 1] + (currentTimesMins[i - 1] + B_mins + extraMins) / 60;
+                    currentTimesMins[i] = (currentTimesMins[i - 1] + B_mins + extraMins) % 60;
                 }
                 else //A reg
                 {
-                    currentTimesHours[i] = currentTimesHours[i - 1] + (currentTimesMins[i - 1] + A_mins + rallyPeriods) / 60;
-                    currentTimesMins[i] = (currentTimesMins[i - 1] + A_mins + rallyPeriods) % 60;
+                    currentTimesHours[i] = currentTimesHours[i - 1] + (currentTimesMins[i - 1] + A_mins + extraMins) / 60;
+                    currentTimesMins[i] = (currentTimesMins[i - 1] + A_mins + extraMins) % 60;
                 }
 
             }
