@@ -159,7 +159,7 @@ public class Script : MonoBehaviour
             // Maps the last passed entry i to a row number, 1-based: even i gives i/2+1 and odd i
             // gives (i+1)/2+1. So i=4 gives 3 and i=5 gives 4, and a gap between rows already
             // points at the next row. i=19 gives 11, which % 11 turns into 0.
-            period = (Mathf.Ceil((float)i/2+.5f) + i%2)%(11); 
+            period = (Mathf.Ceil((float)i/2+.5f) + i%2)%11;
         }
 
         // Period 1 puts the bar at y 2.966 and each later row is 0.7767 lower. Period 2 is at
